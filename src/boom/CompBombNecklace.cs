@@ -208,6 +208,16 @@ namespace Boom
                 yield return gizmo;
             }
         }
+        /// <summary>
+        /// The charge bar, while ShouldDisplay says it shows.
+        /// </summary>
+        private IEnumerable<Gizmo> GetGizmos()
+        {
+            if (ShouldDisplay)
+            {
+                yield return new Gizmo_BoomStatus { shield = this };
+            }
+        }
         public override IEnumerable<Gizmo> CompGetGizmosExtra()
         {
             foreach (Gizmo item in base.CompGetGizmosExtra())

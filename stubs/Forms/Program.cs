@@ -1,0 +1,67 @@
+// A stand-in for the phone platform that Xamarin.Forms runs on: it gives Forms its platform services,
+// starts the verse app, prints the page's labels, and taps the page's button for each line of input.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Forms
+{
+    public class PlatformServices : IPlatformServices
+    {
+        public bool IsInvokeRequired => false;
+        public string RuntimePlatform => "Console";
+        public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
+        public void BeginInvokeOnMainThread(Action action) => action();
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
+        public Ticker CreateTicker() => throw new NotSupportedException();
+        public string GetHash(string input) => throw new NotSupportedException();
+        public string GetMD5Hash(string input) => throw new NotSupportedException();
+        public Color GetNamedColor(string name) => Color.Default;
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public void OpenUriAction(Uri uri) => throw new NotSupportedException();
+        public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
+        public void QuitApplication() { }
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new();
+    }
+
+    public class SystemResources : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+
+    public static class Program
+    {
+        public static void Init()
+        {
+            Device.PlatformServices = new PlatformServices();
+            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+        }
+
+        public static Label Label(Page page, string name) => page.FindByName<Label>(name);
+
+        public static void Tap(ContentPage page) =>
+            ((IButtonController)((StackLayout)page.Content).Children.OfType<Button>().Single()).SendClicked();
+
+        static void Print(Page page) =>
+            Console.WriteLine($"{Label(page, "QuoteLabel").Text}\n  {Label(page, "ReferenceLabel").Text}");
+
+        static void Main()
+        {
+            Init();
+            var page = (ContentPage)new boom.App().MainPage;
+            Print(page);
+            while (Console.ReadLine() != null)
+            {
+                Tap(page);
+                Print(page);
+            }
+        }
+    }
+}
