@@ -19,14 +19,14 @@ namespace Forms
         public void BeginInvokeOnMainThread(Action action) => action();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
         public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-        public Ticker CreateTicker() => throw new NotSupportedException();
-        public string GetHash(string input) => throw new NotSupportedException();
-        public string GetMD5Hash(string input) => throw new NotSupportedException();
+        public Ticker CreateTicker() => null;
+        public string GetHash(string input) => null;
+        public string GetMD5Hash(string input) => null;
         public Color GetNamedColor(string name) => Color.Default;
-        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-        public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-        public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => null;
+        public IIsolatedStorageFile GetUserStoreForApplication() => null;
+        public void OpenUriAction(Uri uri) { }
+        public void StartTimer(TimeSpan interval, Func<bool> callback) { }
         public void QuitApplication() { }
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new();
     }

@@ -17,13 +17,12 @@ namespace UnityEngine
         }
     }
 
-    public struct Color(float r, float g, float b, float a = 1f)
+    public record struct Color(float r, float g, float b)
     {
-        public float r = r, g = g, b = b, a = a;
-        public static Color clear => new(0f, 0f, 0f, 0f);
+        public static Color clear => new();
     }
 
-    public class Texture2D { public Color color; }
+    public class Texture2D { }
 
     public enum TextAnchor { UpperLeft, MiddleCenter }
 }
@@ -64,7 +63,7 @@ namespace Verse
 
     public static class SolidColorMaterials
     {
-        public static Texture2D NewSolidColorTexture(Color color) => new() { color = color };
+        public static Texture2D NewSolidColorTexture(Color color) => new();
     }
 
     public static class GenUI

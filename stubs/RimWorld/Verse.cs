@@ -121,11 +121,10 @@ namespace Verse
 
     public class Pawn_HealthTracker
     {
-        public Pawn pawn;
         public List<Hediff> hediffs = new();
 
         public void AddHediff(HediffDef def, BodyPartRecord part, DamageInfo dinfo) =>
-            hediffs.Add(new Hediff { def = def, Part = part, pawn = pawn });
+            hediffs.Add(new Hediff { def = def, Part = part });
     }
 
     public class Pawn : ThingWithComps
@@ -135,10 +134,8 @@ namespace Verse
         public Faction Faction;
         public bool Dead, Drafted, InAggroMentalState, IsPrisoner, IsColonyMech;
         public Pawn_PlayerSettings playerSettings = new();
-        public Pawn_HealthTracker health;
+        public Pawn_HealthTracker health = new();
         public List<DamageInfo> damageTaken = new();
-
-        public Pawn() => health = new Pawn_HealthTracker { pawn = this };
 
         public bool Spawned => Map != null && !Dead;
         public void TakeDamage(DamageInfo dinfo) => damageTaken.Add(dinfo);
