@@ -52,6 +52,28 @@ namespace RimWorldHost
             return collar;
         }
 
+        public static void Tick(Apparel collar, int ticks)
+        {
+            for (int i = 0; i < ticks; i++)
+            {
+                Find.TickManager.TicksGame++;
+                if (collar is { Destroyed: false }) collar.Tick();
+            }
+        }
+
+        public static void Save(Apparel collar) => ExposeData(collar, LoadSaveMode.Saving);
+
+        /// <summary>A new collar of the saved one's def, on the same pawn, with the saved values.</summary>
+        public static Apparel Load(Apparel saved) => ExposeData(Wear(saved.Wearer, saved.def), LoadSaveMode.LoadingVars);
+
+        static Apparel ExposeData(Apparel collar, LoadSaveMode mode)
+        {
+            Scribe.mode = mode;
+            collar.GetComp<CompBombNecklace>().PostExposeData();
+            Scribe.mode = LoadSaveMode.Inactive;
+            return collar;
+        }
+
         static void Main()
         {
             LoadDefs();
@@ -62,7 +84,6 @@ namespace RimWorldHost
             while ((line = Console.ReadLine()) != null)
             {
                 string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("").ToArray();
-                CompBombNecklace comp = collar?.GetComp<CompBombNecklace>();
                 switch (words[0])
                 {
                     case "wear":
@@ -73,33 +94,25 @@ namespace RimWorldHost
                         pawn.Position = new IntVec3(int.Parse(words[1]), 0, int.Parse(words[2]));
                         break;
                     case "tick":
-                        for (int i = 0; i < int.Parse(words[1]); i++)
-                        {
-                            Find.TickManager.TicksGame++;
-                            if (collar is { Destroyed: false }) collar.Tick();
-                        }
+                        Tick(collar, int.Parse(words[1]));
                         break;
                     case "draft":
                         pawn.Drafted = !pawn.Drafted;
                         break;
                     case "gizmos":
-                        foreach (Gizmo gizmo in comp.CompGetWornGizmosExtra())
+                        foreach (Gizmo gizmo in collar.GetComp<CompBombNecklace>().CompGetWornGizmosExtra())
                         {
                             gizmo.GizmoOnGUI(new UnityEngine.Vector2(0f, 0f), 200f, new GizmoRenderParms());
                             Console.WriteLine($"bar {Widgets.lastFillPercent:0.##} tip {TooltipHandler.lastTip}");
                         }
                         break;
                     case "save":
-                        Scribe.mode = LoadSaveMode.Saving;
-                        comp.PostExposeData();
+                        Save(collar);
                         break;
                     case "load":
-                        collar = Wear(pawn, collar.def);
-                        Scribe.mode = LoadSaveMode.LoadingVars;
-                        collar.GetComp<CompBombNecklace>().PostExposeData();
+                        collar = Load(collar);
                         break;
                 }
-                Scribe.mode = LoadSaveMode.Inactive;
                 Console.WriteLine($"tick {Find.TickManager.TicksGame} cell {pawn.Position} energy {collar?.GetComp<CompBombNecklace>().Energy:0.##} destroyed {collar?.Destroyed}");
                 foreach (Hediff h in pawn.health.hediffs.Skip(hediffs))
                     Console.WriteLine($"  hediff {h.def.defName} on {h.Part?.def.defName ?? "whole body"}");

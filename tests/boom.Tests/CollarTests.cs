@@ -22,11 +22,7 @@ namespace boom.Tests
 
         static float Tick(Apparel collar, int ticks)
         {
-            for (int i = 0; i < ticks; i++)
-            {
-                Find.TickManager.TicksGame++;
-                collar.Tick();
-            }
+            Game.Tick(collar, ticks);
             return collar.GetComp<CompBombNecklace>().Energy;
         }
 
@@ -110,14 +106,8 @@ namespace boom.Tests
             var collar = Wear("Apparel_SlaveCollar_Electric");
             pawn.Position = outside;
             Tick(collar, 40);
-            Scribe.mode = LoadSaveMode.Saving;
-            collar.GetComp<CompBombNecklace>().PostExposeData();
-
-            var loaded = Wear("Apparel_SlaveCollar_Electric");
-            Scribe.mode = LoadSaveMode.LoadingVars;
-            loaded.GetComp<CompBombNecklace>().PostExposeData();
-            Scribe.mode = LoadSaveMode.Inactive;
-            Assert.Equal(5.9f, Tick(loaded, 1), 3);
+            Game.Save(collar);
+            Assert.Equal(5.9f, Tick(Game.Load(collar), 1), 3);
         }
     }
 }
