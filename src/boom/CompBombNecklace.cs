@@ -306,7 +306,7 @@ namespace Boom
                         if (bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.BreathingPathway) && bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.EatingPathway) && bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.TalkingPathway))
                         {
                             Hediff_MissingPart hediff_MissingPart = new Hediff_MissingPart();
-                            hediff_MissingPart.def = HediffDefOf.Heatstroke;
+                            hediff_MissingPart.def = HediffDefOf.MissingBodyPart;
                             hediff_MissingPart.Part = bodyPartRecord1;
                             hediff_MissingPart.pawn = pawn;
                             pawn.health.AddHediff(hediff_MissingPart.def, bodyPartRecord1, null);

@@ -231,7 +231,6 @@ namespace RimWorld
 
     public static class HediffDefOf
     {
-        public static HediffDef Heatstroke = new() { defName = "Heatstroke" };
         public static HediffDef MissingBodyPart = new() { defName = "MissingBodyPart" };
     }
 

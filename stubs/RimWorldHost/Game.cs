@@ -37,9 +37,9 @@ namespace RimWorldHost
         /// <summary>A player pawn standing in its allowed area, the cells (0..4, 0, 0..4), on a new map.</summary>
         public static Pawn MakePawn()
         {
-            var jaw = new BodyPartDef { defName = "Jaw", tags = { BodyPartTagDefOf.BreathingPathway, BodyPartTagDefOf.EatingPathway, BodyPartTagDefOf.TalkingPathway } };
+            var neck = new BodyPartDef { defName = "Neck", tags = { BodyPartTagDefOf.BreathingPathway, BodyPartTagDefOf.EatingPathway, BodyPartTagDefOf.TalkingPathway } };
             var pawn = new Pawn { Map = new Map(), Faction = Faction.OfPlayer, Position = new IntVec3(2, 0, 2) };
-            pawn.def = new ThingDef { race = new RaceProperties { body = new BodyDef { AllParts = { new() { def = new BodyPartDef { defName = "Torso" } }, new() { def = jaw } } } } };
+            pawn.def = new ThingDef { race = new RaceProperties { body = new BodyDef { AllParts = { new() { def = new BodyPartDef { defName = "Torso" } }, new() { def = neck } } } } };
             pawn.playerSettings.AreaRestrictionInPawnCurrentMap = new Area();
             for (int i = 0; i < 25; i++) pawn.playerSettings.AreaRestrictionInPawnCurrentMap.Add(new IntVec3(i / 5, 0, i % 5));
             return pawn;

@@ -60,9 +60,10 @@ namespace boom.Tests
             Assert.True(collar.Destroyed);
             Assert.Null(collar.Wearer);
             Assert.Equal((outside, 1.5f, DamageDefOf.Bomb, 50), Assert.Single(pawn.Map.explosions));
-            var jaw = pawn.def.race.body.AllParts.Single(p => p.def.defName == "Jaw");
-            Assert.Same(jaw, Assert.Single(pawn.health.hediffs).Part);
-            Assert.Equal((jaw, 20f), (pawn.damageTaken.Single().HitPart, pawn.damageTaken.Single().Amount));
+            var neck = pawn.def.race.body.AllParts.Single(p => p.def.defName == "Neck");
+            var hediff = Assert.Single(pawn.health.hediffs);
+            Assert.Equal((HediffDefOf.MissingBodyPart, neck), (hediff.def, hediff.Part));
+            Assert.Equal((neck, 20f), (pawn.damageTaken.Single().HitPart, pawn.damageTaken.Single().Amount));
         }
 
         [Theory]
