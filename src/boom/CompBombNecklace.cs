@@ -262,8 +262,7 @@ namespace Boom
                 // left. A charge at zero or below is left for the check at the top of the method.
                 if (!((this.ShieldState == ShieldState.Active) && (this.setting) && (this.energy > 0f))) { return; }
 
-                var parent2 = (Apparel)this.parent;
-                Pawn wearer = parent2.Wearer;
+                Pawn wearer = PawnOwner;
                 if (wearer == null) return;
 
                 // Example: from 10, about 100 ticks on a forbidden cell or outside the allowed
@@ -283,8 +282,8 @@ namespace Boom
         /// </summary>
         private void run()
         {
-            var parent1 = (Apparel)this.parent;
-            Pawn pawn = parent1.Wearer;
+            var parent1 = this.parent as Apparel;
+            Pawn pawn = PawnOwner;
 
 
             Thing thing = pawn;

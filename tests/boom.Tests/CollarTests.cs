@@ -66,6 +66,15 @@ namespace boom.Tests
             Assert.Equal((neck, 20f), (pawn.damageTaken.Single().HitPart, pawn.damageTaken.Single().Amount));
         }
 
+        [Fact]
+        public void BuiltInChargeDrainsOnThePawn()
+        {
+            pawn.comps.Add(new CompBombNecklace { parent = pawn });
+            pawn.Position = outside;
+            for (int i = 0; i < 101; i++) pawn.Tick();
+            Assert.Equal(0f, pawn.GetComp<CompBombNecklace>().Energy, 3);
+        }
+
         [Theory]
         [InlineData("Apparel_SlaveCollar_Electric", "ElectricShock")]
         [InlineData("Apparel_SlaveCollar_Crypto", "CryptoStasis")]
