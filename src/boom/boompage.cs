@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Xamarin.Forms;
 
@@ -11,10 +12,10 @@ namespace boom
 			LoadManna ();
 		}
 
-		void LoadManna ()
+		async void LoadManna ()
 		{
 			try {
-				var d = XDocument.Load ("http://mannakorn.se/xml/random/");
+				var d = await Task.Run (() => XDocument.Load ("http://mannakorn.se/xml/random/"));
 				// A missing element throws here, and the catch shows its message instead.
 				string quote = d.Root.Element ("Quote").Value;
 				string reference = d.Root.Element ("Reference").Value;  

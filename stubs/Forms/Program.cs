@@ -1,6 +1,7 @@
 // A stand-in for the phone platform that Xamarin.Forms runs on: it gives Forms its platform services,
 // starts the verse app, prints the page's labels, and taps the page's button for each line of input.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,8 +37,21 @@ namespace Forms
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 
+    // The main thread: runs what an await hands back until the page's loads are done.
+    public class MainThread : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> queue = new();
+        int loads;
+        public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
+        public override void OperationStarted() => loads++;
+        public override void OperationCompleted() => loads--;
+        public void Run() { while (loads > 0) queue.Take()(); }
+    }
+
     public static class Program
     {
+        static readonly MainThread mainThread = new();
+
         public static void Init()
         {
             Device.PlatformServices = new PlatformServices();
@@ -46,8 +60,19 @@ namespace Forms
 
         public static Label Label(Page page, string name) => page.FindByName<Label>(name);
 
-        public static void Tap(ContentPage page) =>
+        public static ContentPage Start()
+        {
+            SynchronizationContext.SetSynchronizationContext(mainThread);
+            var page = (ContentPage)new boom.App().MainPage;
+            mainThread.Run();
+            return page;
+        }
+
+        public static void Tap(ContentPage page)
+        {
             ((IButtonController)((StackLayout)page.Content).Children.OfType<Button>().Single()).SendClicked();
+            mainThread.Run();
+        }
 
         static void Print(Page page) =>
             Console.WriteLine($"{Label(page, "QuoteLabel").Text}\n  {Label(page, "ReferenceLabel").Text}");
@@ -55,7 +80,7 @@ namespace Forms
         static void Main()
         {
             Init();
-            var page = (ContentPage)new boom.App().MainPage;
+            var page = Start();
             Print(page);
             while (Console.ReadLine() != null)
             {

@@ -51,14 +51,14 @@ namespace boom.Tests
         public void StartShowsAServedVerse()
         {
             HttpClient.DefaultProxy = new WebProxy(server.Address);
-            Assert.Contains(Shown(new App().MainPage), verses);
+            Assert.Contains(Shown(Forms.Program.Start()), verses);
         }
 
         [Fact]
         public void ButtonFetchesAnotherVerse()
         {
             HttpClient.DefaultProxy = new WebProxy(server.Address);
-            var page = (ContentPage)new App().MainPage;
+            var page = Forms.Program.Start();
             Forms.Program.Label(page, "QuoteLabel").Text = Forms.Program.Label(page, "ReferenceLabel").Text = "";
             Forms.Program.Tap(page);
             Assert.Contains(Shown(page), verses);
@@ -68,9 +68,19 @@ namespace boom.Tests
         public void UnreachableServerShowsTheError()
         {
             HttpClient.DefaultProxy = new WebProxy($"http://127.0.0.1:{VerseServer.FreePort()}");
-            var page = new App().MainPage;
+            var page = Forms.Program.Start();
             var error = Record.Exception(() => XDocument.Load("http://mannakorn.se/xml/random/"));
             Assert.Equal((error.Message, error.Source), Shown(page));
+        }
+
+        [Fact]
+        public void SlowServerLeavesTheStartFree()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            HttpClient.DefaultProxy = new WebProxy($"http://{listener.LocalEndpoint}");
+            Assert.Equal((null, null), Shown(new App().MainPage));
+            listener.Stop();
         }
     }
 }
