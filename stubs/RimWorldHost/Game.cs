@@ -52,12 +52,12 @@ namespace RimWorldHost
             return collar;
         }
 
-        public static void Tick(Apparel collar, int ticks)
+        public static void Tick(ThingWithComps thing, int ticks)
         {
             for (int i = 0; i < ticks; i++)
             {
                 Find.TickManager.TicksGame++;
-                if (collar is { Destroyed: false }) collar.Tick();
+                if (thing is { Destroyed: false }) thing.Tick();
             }
         }
 

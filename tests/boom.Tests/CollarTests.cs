@@ -71,7 +71,7 @@ namespace boom.Tests
         {
             pawn.comps.Add(new CompBombNecklace { parent = pawn });
             pawn.Position = outside;
-            for (int i = 0; i < 101; i++) pawn.Tick();
+            Game.Tick(pawn, 101);
             Assert.Equal(0f, pawn.GetComp<CompBombNecklace>().Energy, 3);
         }
 
