@@ -215,7 +215,7 @@ namespace Boom
         {
             if (ShouldDisplay)
             {
-                yield return new Gizmo_BoomStatus { shield = this };
+                yield return new Gizmo_BoomStatus { necklace = this };
             }
         }
         public override IEnumerable<Gizmo> CompGetGizmosExtra()

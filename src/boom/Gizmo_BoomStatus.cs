@@ -10,7 +10,7 @@ namespace Boom
     [StaticConstructorOnStartup]
     public class Gizmo_BoomStatus : Gizmo
     {
-        public CompBombNecklace shield;
+        public CompBombNecklace necklace;
 
         public Gizmo_BoomStatus()
         {
@@ -26,22 +26,22 @@ namespace Boom
         public override GizmoResult GizmoOnGUI(Vector2 topLeft, float maxWidth, GizmoRenderParms parms)
         {
             Rect rect = new Rect(topLeft.x, topLeft.y, GetWidth(maxWidth), 75f);
-            Rect rect2 = rect.ContractedBy(6f);
+            Rect innerRect = rect.ContractedBy(6f);
             Widgets.DrawWindowBackground(rect);
             Text.Font = GameFont.Tiny;
-            Rect rect5 = rect2;
+            Rect barRect = innerRect;
             // The bar takes the lower half of the area inside the 6-pixel padding.
-            rect5.yMin = rect2.y + rect2.height / 2f;
+            barRect.yMin = innerRect.y + innerRect.height / 2f;
             // Example: a charge of 5 out of 10 fills half the bar. Because the empty texture is
             // clear, the drained part shows the window background.
-            float fillPercent = shield.Energy / shield.EnergyMax;
-            Widgets.FillableBar(rect5, fillPercent, FullShieldBarTex, EmptyShieldBarTex, doBorder: false);
+            float fillPercent = necklace.Energy / necklace.EnergyMax;
+            Widgets.FillableBar(barRect, fillPercent, FullShieldBarTex, EmptyShieldBarTex, doBorder: false);
             Text.Font = GameFont.Small;
             Text.Anchor = TextAnchor.MiddleCenter;
 
             // Restores the global text anchor so later GUI drawing is not affected.
             Text.Anchor = TextAnchor.UpperLeft;
-            TooltipHandler.TipRegion(rect2, "ShieldPersonalTip".Translate());
+            TooltipHandler.TipRegion(innerRect, "ShieldPersonalTip".Translate());
 
             return new GizmoResult(GizmoState.Clear);
         }
