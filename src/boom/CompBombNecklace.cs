@@ -84,7 +84,7 @@ namespace Boom
 
                 // A parent pawn that is charging or self-shut-down counts as Disabled whatever
                 // ticksToReset holds. CompTick then stops draining and refilling.
-                if (parent is Pawn { } pawn2 && (RestUtility.IsCharging(pawn2) || RestUtility.IsSelfShutdown(pawn2)))
+                if (parent is Pawn pawn2 && (RestUtility.IsCharging(pawn2) || RestUtility.IsSelfShutdown(pawn2)))
                 {
                     return ShieldState.Disabled;
                 }
@@ -128,9 +128,7 @@ namespace Boom
                 }
                 if (ModsConfig.BiotechActive && pawnOwner.IsColonyMech)
                 {
-                    Thing singleSelectedThing = Find.Selector.SingleSelectedThing;
-                    Pawn pawn = singleSelectedThing as Pawn;
-                    if (pawn != null && pawn == pawnOwner)
+                    if (Find.Selector.SingleSelectedThing == pawnOwner)
                     {
                         return true;
                     }
@@ -166,16 +164,7 @@ namespace Boom
         {
             get
             {
-                var parent = (Apparel)this.parent;
-                Pawn wearer = parent.Wearer;
-
-                Area result1 = wearer.playerSettings.AreaRestrictionInPawnCurrentMap;
-
-                if (result1 == null)
-                {
-                    return (Area)null;
-                }
-                return result1;
+                return ((Apparel)parent).Wearer.playerSettings.AreaRestrictionInPawnCurrentMap;
             }
         }
         /// <summary>
@@ -268,7 +257,7 @@ namespace Boom
                 // Example: from 10, about 100 ticks on a forbidden cell or outside the allowed
                 // area bring the charge to zero. One more tick pushes it below zero and triggers
                 // the collar. Each tick back inside adds 0.1 until the charge reaches 10.
-                if ((PawnOwner.Position.IsForbidden(PawnOwner)) || (!wearer.Position.InAllowedArea(wearer)))
+                if ((wearer.Position.IsForbidden(wearer)) || (!wearer.Position.InAllowedArea(wearer)))
                 {
                     this.energy -= this.EnergyGainPerTick;
                 }else if (this.energy < this.EnergyMax)
@@ -282,7 +271,6 @@ namespace Boom
         /// </summary>
         private void run()
         {
-            var parent1 = this.parent as Apparel;
             Pawn pawn = PawnOwner;
 
 
@@ -296,7 +284,7 @@ namespace Boom
                 GenExplosion.DoExplosion(pawn.Position, pawn.Map, 1.5f, DamageDefOf.Bomb, null, 50, -1f, null, null, null, null, ThingDefOf.Filth_FireFoam, 0f, 1, null, false, null, 0f, 1, 0f, false, null, null, null, true, 1f, 0f);
                 if (!(thing is Corpse))
                 {
-                    List<BodyPartRecord> allParts = ((parent1.Wearer).def.race).body.AllParts;
+                    List<BodyPartRecord> allParts = pawn.def.race.body.AllParts;
                     // Finds the first body part tagged for breathing, eating and talking at once,
                     // puts the hediff on it, deals 20 Bomb damage there and stops searching.
                     for (int i = 0; i < allParts.Count; i++)
@@ -304,11 +292,7 @@ namespace Boom
                         BodyPartRecord bodyPartRecord1 = allParts[i];
                         if (bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.BreathingPathway) && bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.EatingPathway) && bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.TalkingPathway))
                         {
-                            Hediff_MissingPart hediff_MissingPart = new Hediff_MissingPart();
-                            hediff_MissingPart.def = HediffDefOf.MissingBodyPart;
-                            hediff_MissingPart.Part = bodyPartRecord1;
-                            hediff_MissingPart.pawn = pawn;
-                            pawn.health.AddHediff(hediff_MissingPart.def, bodyPartRecord1, null);
+                            pawn.health.AddHediff(HediffDefOf.MissingBodyPart, bodyPartRecord1, null);
                             pawn.TakeDamage(new DamageInfo(DamageDefOf.Bomb, 20, 0, -1f, null, bodyPartRecord1, null, DamageInfo.SourceCategory.ThingOrUnknown, null, true, true, QualityCategory.Normal, true));
                             break;
                         }
@@ -342,9 +326,8 @@ namespace Boom
         private void KillPowerProcessor()
         {
 
-            var parent1 = (Apparel)this.parent;
-            Pawn pawn = parent1.Wearer;
-            List<BodyPartRecord> allParts = ((parent1.Wearer).def.race).body.AllParts;
+            Pawn pawn = ((Apparel)parent).Wearer;
+            List<BodyPartRecord> allParts = pawn.def.race.body.AllParts;
             for (int i = 0; i < allParts.Count; i++)
             {
                 BodyPartRecord bodyPartRecord = allParts[i];

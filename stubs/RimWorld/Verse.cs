@@ -116,8 +116,7 @@ namespace Verse
 
     public class Pawn_PlayerSettings { public Area AreaRestrictionInPawnCurrentMap; }
 
-    public class Hediff { public HediffDef def; public BodyPartRecord Part; public Pawn pawn; }
-    public class Hediff_MissingPart : Hediff { }
+    public class Hediff { public HediffDef def; public BodyPartRecord Part; }
 
     public class Pawn_HealthTracker
     {
