@@ -1,7 +1,7 @@
 /*
  * Runs a charge on a collar or a pawn: it fills to 10 once the state first reads Active, drains
  * 0.1 per tick while the wearer stands on a forbidden cell or outside their allowed area, and
- * refills by the same step elsewhere. When the charge goes below zero, run() acts by collar def:
+ * refills by the same step elsewhere. When the charge goes below zero, Trigger() acts by collar def:
  * the explosive one blows up and vanishes, and the electric and crypto ones fire their effect and
  * refill. Gizmos come from the worn or the unworn hook, depending on whether the parent is
  * apparel.
@@ -38,7 +38,7 @@ namespace Boom
         /// Set after the first full charge, so the one-time fill in CompTick happens once; it is
         /// saved with the game.
         /// </summary>
-        private bool setting = false;
+        private bool filledOnce = false;
 
         private bool Boom = false;
 
@@ -84,7 +84,7 @@ namespace Boom
 
                 // A parent pawn that is charging or self-shut-down counts as Disabled whatever
                 // ticksToReset holds. CompTick then stops draining and refilling.
-                if (parent is Pawn pawn2 && (RestUtility.IsCharging(pawn2) || RestUtility.IsSelfShutdown(pawn2)))
+                if (parent is Pawn pawn && (RestUtility.IsCharging(pawn) || RestUtility.IsSelfShutdown(pawn)))
                 {
                     return ShieldState.Disabled;
                 }
@@ -160,7 +160,7 @@ namespace Boom
         /// <summary>
         /// The wearer's area restriction on their current map, or null when they have none.
         /// </summary>
-        private Area region
+        private Area AllowedArea
         {
             get
             {
@@ -175,7 +175,7 @@ namespace Boom
         {
             base.PostExposeData();
             Scribe_Values.Look(ref energy, "energy", 0f);
-            Scribe_Values.Look(ref setting, "setting", false);
+            Scribe_Values.Look(ref filledOnce, "setting", false);
             Scribe_Values.Look(ref Boom, "Boom", false);
             Scribe_Values.Look(ref ticksToReset, "ticksToReset", -1);
             Scribe_Values.Look(ref lastKeepDisplayTick, "lastKeepDisplayTick", 0);
@@ -227,7 +227,7 @@ namespace Boom
             // under it, so a value below zero triggers the collar on the next tick.
             if (energy < 0f)
             {
-                run();
+                Trigger();
             }
 
             // An unworn collar is held at full charge.
@@ -239,17 +239,17 @@ namespace Boom
             
             // First fill: a new collar starts at 0 and would trigger on its first slip below zero,
             // so it is topped up to 10 once.
-            if (ShieldState == ShieldState.Active && !setting)
+            if (ShieldState == ShieldState.Active && !filledOnce)
             {
                 energy = EnergyMax;
-                setting = true;
+                filledOnce = true;
             }
 
 
 
                 // Drains and refills only while Active, after the first fill, and with charge
                 // left. A charge at zero or below is left for the check at the top of the method.
-                if (!((this.ShieldState == ShieldState.Active) && (this.setting) && (this.energy > 0f))) { return; }
+                if (!((this.ShieldState == ShieldState.Active) && (this.filledOnce) && (this.energy > 0f))) { return; }
 
                 Pawn wearer = PawnOwner;
                 if (wearer == null) return;
@@ -269,7 +269,7 @@ namespace Boom
         /// The three def checks are independent ifs, so a collar whose def matches none of them
         /// does nothing. Its charge then stays below zero, and this runs again every tick.
         /// </summary>
-        private void run()
+        private void Trigger()
         {
             Pawn pawn = PawnOwner;
 
@@ -289,11 +289,11 @@ namespace Boom
                     // puts the hediff on it, deals 20 Bomb damage there and stops searching.
                     for (int i = 0; i < allParts.Count; i++)
                     {
-                        BodyPartRecord bodyPartRecord1 = allParts[i];
-                        if (bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.BreathingPathway) && bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.EatingPathway) && bodyPartRecord1.def.tags.Contains(BodyPartTagDefOf.TalkingPathway))
+                        BodyPartRecord bodyPartRecord = allParts[i];
+                        if (bodyPartRecord.def.tags.Contains(BodyPartTagDefOf.BreathingPathway) && bodyPartRecord.def.tags.Contains(BodyPartTagDefOf.EatingPathway) && bodyPartRecord.def.tags.Contains(BodyPartTagDefOf.TalkingPathway))
                         {
-                            pawn.health.AddHediff(HediffDefOf.MissingBodyPart, bodyPartRecord1, null);
-                            pawn.TakeDamage(new DamageInfo(DamageDefOf.Bomb, 20, 0, -1f, null, bodyPartRecord1, null, DamageInfo.SourceCategory.ThingOrUnknown, null, true, true, QualityCategory.Normal, true));
+                            pawn.health.AddHediff(HediffDefOf.MissingBodyPart, bodyPartRecord, null);
+                            pawn.TakeDamage(new DamageInfo(DamageDefOf.Bomb, 20, 0, -1f, null, bodyPartRecord, null, DamageInfo.SourceCategory.ThingOrUnknown, null, true, true, QualityCategory.Normal, true));
                             break;
                         }
                     }
@@ -323,7 +323,7 @@ namespace Boom
         /// Adds a missing-part hediff to every part tagged for breathing, eating and talking, kills
         /// the wearer if still alive, and removes the collar with no remains.
         /// </summary>
-        private void KillPowerProcessor()
+        private void KillWearer()
         {
 
             Pawn pawn = ((Apparel)parent).Wearer;
